@@ -1,0 +1,13 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Launcher.Desktop.Views.Components;
+
+public sealed partial class ProfileList : UserControl
+{
+    public ProfileList()
+    {
+        // Loads the markup; Profiles and SelectedProfile bind to the inherited DataContext.
+        InitializeComponent();
+    }
+}

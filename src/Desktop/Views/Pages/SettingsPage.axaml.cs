@@ -1,0 +1,14 @@
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace Launcher.Desktop.Views.Pages;
+
+public sealed partial class SettingsPage : UserControl
+{
+    public SettingsPage()
+    {
+        // Loads the paired XAML; ShowHomeCommand resolves by reflection against the inherited
+        // DataContext.
+        InitializeComponent();
+    }
+}
