@@ -19,6 +19,8 @@ public sealed class LauncherPreferencesService
         _settingsPath = settingsPath ?? GetDefaultSettingsPath();
     }
 
+    public string SettingsFolder => Path.GetDirectoryName(Path.GetFullPath(_settingsPath))!;
+
     public LauncherPreferences Load()
     {
         try {

@@ -1,0 +1,5 @@
+namespace Launcher.Shared.Models;
+
+public sealed record AdminAccount(
+    string Login,
+    string Email = "");

@@ -1,0 +1,10 @@
+namespace Launcher.Shared.Models;
+
+public enum LoaderKind
+{
+    Vanilla,
+    Forge,
+    NeoForge,
+    Fabric,
+    Quilt
+}

@@ -1,0 +1,8 @@
+namespace Launcher.Shared.Models;
+
+public enum ProfileState
+{
+    Available,
+    Maintenance,
+    ComingSoon
+}

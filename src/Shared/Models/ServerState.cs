@@ -1,0 +1,8 @@
+namespace Launcher.Shared.Models;
+
+public enum ServerState
+{
+    Online,
+    Offline,
+    Maintenance
+}
