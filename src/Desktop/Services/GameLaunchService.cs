@@ -83,8 +83,10 @@ public sealed class GameLaunchService
     private static async Task<bool> HasSha256Async(string path, string sha256, CancellationToken cancellationToken)
     {
         await using var stream = File.OpenRead(path);
-        return Convert.ToHexString(await SHA256.HashDataAsync(stream, cancellationToken)).Equals(sha256, StringComparison.OrdinalIgnoreCase);
+        return IsSha256(await SHA256.HashDataAsync(stream, cancellationToken), sha256);
     }
+
+    private static bool IsSha256(byte[] hash, string sha256) => Convert.ToHexString(hash).Equals(sha256, StringComparison.OrdinalIgnoreCase);
 
     private async Task DownloadAsync(string url, string target, string sha256, Action<long> reportBytes, CancellationToken cancellationToken)
     {
@@ -107,7 +109,7 @@ public sealed class GameLaunchService
             }
         }
 
-        if (!Convert.ToHexString(hash.GetHashAndReset()).Equals(sha256, StringComparison.OrdinalIgnoreCase)) {
+        if (!IsSha256(hash.GetHashAndReset(), sha256)) {
             File.Delete(partPath);
             throw new InvalidDataException("контрольная сумма не совпадает");
         }
