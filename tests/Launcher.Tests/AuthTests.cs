@@ -15,6 +15,7 @@ public sealed class AuthTests
         var taken = await Assert.ThrowsAsync<InvalidOperationException>(() => auth.SignUpAsync(standIn.Address, "alex", "other12"));
         var signedIn = await auth.SignInAsync(standIn.Address + "/", "alex", "secret1");
         var wrong = await Assert.ThrowsAsync<InvalidOperationException>(() => auth.SignInAsync(standIn.Address, "alex", "secret2"));
+        var emptyBody = await Assert.ThrowsAsync<InvalidOperationException>(() => auth.SignInAsync(standIn.Address + "/missing", "alex", "secret1"));
 
         Assert.Equal("alex", signedIn.Login);
         Assert.Equal(registered.UserUuid, signedIn.UserUuid);
@@ -22,6 +23,7 @@ public sealed class AuthTests
         Assert.NotEqual(registered.AccessToken, signedIn.AccessToken);
         Assert.Equal("Этот логин уже занят", taken.Message);
         Assert.Equal("Неверный логин или пароль", wrong.Message);
+        Assert.Equal("Ошибка авторизации", emptyBody.Message);
     }
 
     [Fact]

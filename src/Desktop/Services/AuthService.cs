@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 
 namespace Launcher.Desktop.Services;
 
@@ -8,7 +9,7 @@ public sealed class AuthService
 
     public async Task<AuthResult> SignInAsync(string apiBaseUrl, string login, string password, CancellationToken cancellationToken = default)
     {
-        var response = await _httpClient.PostAsJsonAsync(
+        using var response = await _httpClient.PostAsJsonAsync(
             $"{NormalizeApiBase(apiBaseUrl)}/api/v1/integrations/auth/signin",
             new AuthRequest(login, password),
             cancellationToken);
@@ -18,7 +19,7 @@ public sealed class AuthService
 
     public async Task<AuthResult> SignUpAsync(string apiBaseUrl, string login, string password, CancellationToken cancellationToken = default)
     {
-        var response = await _httpClient.PostAsJsonAsync(
+        using var response = await _httpClient.PostAsJsonAsync(
             $"{NormalizeApiBase(apiBaseUrl)}/api/v1/integrations/auth/signup",
             new AuthRequest(login, password),
             cancellationToken);
@@ -29,9 +30,16 @@ public sealed class AuthService
     private static async Task<AuthResult> ReadAuthResultAsync(HttpResponseMessage response, string successMessage, string errorMessage, string fallbackError, CancellationToken cancellationToken)
     {
         // The body is read before the status check so a failing response can still pass its server
-        // message into the exception. An empty JSON body falls back to a message picked by status.
-        var result = await response.Content.ReadFromJsonAsync<AuthResult>(cancellationToken)
-            ?? new AuthResult("", "", response.IsSuccessStatusCode ? successMessage : errorMessage);
+        // message into the exception. An empty JSON body falls back to a message picked by status; a
+        // failing response whose body is empty or not JSON is treated the same way.
+        AuthResult? result;
+        try {
+            result = await response.Content.ReadFromJsonAsync<AuthResult>(cancellationToken);
+        } catch (JsonException) when (!response.IsSuccessStatusCode) {
+            result = null;
+        }
+
+        result ??= new AuthResult("", "", response.IsSuccessStatusCode ? successMessage : errorMessage);
 
         if (!response.IsSuccessStatusCode) {
             // Failures never return a result. Callers get InvalidOperationException with the
