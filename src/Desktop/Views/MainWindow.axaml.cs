@@ -1,10 +1,4 @@
 using Avalonia.Controls;
-using Avalonia.Data;
-using Avalonia.Layout;
-using Launcher.Desktop.Views.Components;
-using Launcher.Desktop.Views.Pages;
-using Avalonia.Media;
-using Avalonia.Media.Imaging;
 
 namespace Launcher.Desktop.Views;
 

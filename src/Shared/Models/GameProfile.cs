@@ -23,4 +23,4 @@ public sealed record GameProfile(
     bool IsVisible = true,
     string IconUrl = "",
     string IconFileName = "",
-    System.Collections.Generic.IReadOnlyList<string>? PreservedPaths = null);
+    IReadOnlyList<string>? PreservedPaths = null);

@@ -1,6 +1,3 @@
-using System;
-using System.Collections.Generic;
-
 namespace Launcher.Shared.Models;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using System;
-
 namespace Launcher.Shared.Services;
 
 public static class ApiTokenGenerator
